@@ -1,0 +1,65 @@
+using System;
+using SafeQUIClient.Commands;
+using SafeQUIClient.Dialogs;
+using System.Windows.Forms;
+using System.Collections.Generic;
+
+namespace SafeQUIClient.Commands
+{
+    /// <summary>
+    /// Lets the user pick a project. projectID is the starting selection passed to the dialog, and
+    /// projectId is the one the user picked.
+    /// </summary>
+    public class SSLAuthenticationProjectsCommand : ICommand
+    {
+        private CommandResult result;
+        private int projectId;
+        private ProjectsDialog receiver;
+        private Dictionary<int, string> projects;
+        private int projectID;
+        private int noProjectOption;
+        public int ProjectId
+        {
+            get { return projectId; }
+        }
+
+        public SSLAuthenticationProjectsCommand(Dictionary<int, string> projects, int projectID, int noProjectOption)
+        {
+            this.projects  = projects;
+            this.projectID = projectID;
+            this.noProjectOption = noProjectOption;
+        }
+        public bool CanUndo
+        {
+            get { return false; }
+        }
+
+        public void Execute()
+        {
+            // noProjectOption is handed to the dialog unchanged, and its meaning is decided there.
+            receiver = new ProjectsDialog(projects, projectID, noProjectOption);
+            DialogResult dialogResult = receiver.ShowDialog();
+            if (dialogResult == DialogResult.OK)
+            { 
+                // ProjectId keeps 0 when the dialog is cancelled.
+                projectId = receiver.SelectedProject;
+                result = CommandResult.OK;
+            }
+            else
+            {
+                result = CommandResult.Cancel;
+            }
+
+        }
+
+        public CommandResult Result
+        {
+            get { return result; }
+        }
+
+        public void Undo()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

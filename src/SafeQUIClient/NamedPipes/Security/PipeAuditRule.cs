@@ -1,0 +1,50 @@
+using System;
+using System.Security.AccessControl;
+using System.Security.Principal;
+
+namespace SafeQUIClient.NamedPipes.Security
+{
+	/// <summary>
+	/// Audit rule whose mask is read and written as PipeRights; audit rules are never inherited
+	/// when built through the public constructors.
+	/// </summary>
+	public class PipeAuditRule : AuditRule
+	{
+		public PipeAuditRule(IdentityReference identity, PipeRights fileSystemRights, AuditFlags flags) 
+			: this(identity, fileSystemRights, InheritanceFlags.None, PropagationFlags.None, flags)
+		{
+		}
+
+		public PipeAuditRule(IdentityReference identity, PipeRights fileSystemRights, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
+			: this(identity, AccessMaskFromRights(fileSystemRights), false, inheritanceFlags, propagationFlags, flags)
+		{		
+		}
+
+		/// <summary>
+		/// Same range check as for access rules, but Synchronize is left exactly as given.
+		/// </summary>
+		private static int AccessMaskFromRights(PipeRights pipeRights)
+		{
+			if ((pipeRights < ((PipeRights)0)) || (pipeRights > (PipeRights)0x1f01ff))
+			{
+				throw new ArgumentOutOfRangeException("fileSystemRights");
+			}
+			return (int)pipeRights;
+		}
+
+		public PipeAuditRule(string identity, PipeRights fileSystemRights, AuditFlags flags) 
+			: this(new NTAccount(identity), fileSystemRights, InheritanceFlags.None, PropagationFlags.None, flags)
+		{		
+		}
+
+		public PipeAuditRule(string identity, PipeRights fileSystemRights, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
+			: this(new NTAccount(identity), AccessMaskFromRights(fileSystemRights), false, inheritanceFlags, propagationFlags, flags)
+		{		
+		}
+
+		internal PipeAuditRule(IdentityReference identity, int accessMask, bool isInherited, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
+			: base(identity, accessMask, isInherited, inheritanceFlags, propagationFlags, flags)
+		{
+		}
+	}
+}
