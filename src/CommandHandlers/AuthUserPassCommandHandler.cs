@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SafeQUIClient.SSLServer.Printers;
 using SafeQUIClient.Commands;
 
 namespace CommandHandlers

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using SafeQUIClient.SSLServer.Printers;
 using Win32Resources;
 using SafeQUIClient.Commands;
 namespace CommandHandlers
@@ -91,7 +90,7 @@ namespace CommandHandlers
     {
         protected override ICommand PopulateCommand(Dictionary<string, string> parameters)
         {
-            ResourceMessageCommand command = new ResourceMessageCommand();
+            ShowResourceMessage command = new ShowResourceMessage();
             command.SetCaption(uint.Parse(parameters["captionText"]));
             command.SetText(uint.Parse(parameters["text"]));
             if (parameters.ContainsKey("buttons"))
@@ -118,7 +117,7 @@ namespace CommandHandlers
 
         public override Dictionary<string, string> GetResultParameters(ICommand command)
         {
-            ResourceMessageCommand messageCommand = (ResourceMessageCommand)command;
+            ShowResourceMessage messageCommand = (ShowResourceMessage)command;
             var result = new Dictionary<string, string>();
             return result;
         }

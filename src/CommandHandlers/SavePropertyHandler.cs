@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SafeQUIClient.SSLServer.Printers;
 using SafeQUIClient.Commands;
 namespace CommandHandlers
 {

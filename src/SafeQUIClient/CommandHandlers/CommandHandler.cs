@@ -2,10 +2,11 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using SafeQUIClient.Commands;
+using CommandHandlers;
 
 namespace SafeQUIClient.CommandHandlers
 {
-    public abstract class CommandHandler
+    public abstract class CommandHandler : ICommandHandler
     {
         protected Encoding encoding = Encoding.Unicode;
         internal CommandHandler() { }
@@ -20,6 +21,16 @@ namespace SafeQUIClient.CommandHandlers
                 throw new ApplicationException("The message is invalid!");
 
             return this.CreateCommand(parameters);
+        }
+
+        ICommand ICommandHandler.Create(Dictionary<string, string> parameters)
+        {
+            return this.Create(parameters);
+        }
+
+        Dictionary<string, string> ICommandHandler.GetResultParameters(ICommand command)
+        {
+            return this.GetResultParameters((Command)command);
         }
 
         protected abstract Command CreateCommand(Dictionary<string, string> parameters);

@@ -15,7 +15,7 @@ namespace SafeQUIClient.Commands
         private string login;
         private string password = null;
         private string job = null;
-        private LoginPasswdDialog receiver = null;
+        private UsernamePasswordDialog receiver = null;
 
         public string Login { 
             get { return login; } 
@@ -69,7 +69,7 @@ namespace SafeQUIClient.Commands
             }
             else
             {
-                this.receiver = new LoginPasswdDialog();
+                this.receiver = new UsernamePasswordDialog();
                 this.receiver.Job = job;
                 this.receiver.Login = (login == null) ? string.Empty : login;
                 this.receiver.UserMessage = (userMessage == null) ? string.Empty : userMessage;

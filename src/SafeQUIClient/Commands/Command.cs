@@ -6,7 +6,7 @@ namespace SafeQUIClient.Commands
     /// Base for one request from the print service: Execute runs the interaction and Result is read
     /// afterwards to build the reply.
     /// </summary>
-    public abstract class Command
+    public abstract class Command : ICommand
     {
         public abstract void Execute();
 

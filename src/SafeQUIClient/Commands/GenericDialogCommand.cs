@@ -41,7 +41,7 @@ namespace SafeQUIClient.Commands
             // itself.
             receiver.ShowDialog();
 
-            switch (receiver.getResultButton())
+            switch (receiver.GetResultButton())
             {
                 case 1:
                     result = CommandResult.B1;

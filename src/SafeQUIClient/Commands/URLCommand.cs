@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
+using SafeQUIClient.Dialogs;
 
 namespace SafeQUIClient.Commands
 {

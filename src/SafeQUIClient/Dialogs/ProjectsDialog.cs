@@ -175,7 +175,7 @@ namespace SafeQUIClient.Dialogs
             projectsListBox.DataSource = currentDataSource;
             // When the same list instance is assigned again, DataSource does not change. Refresh
             // makes the list box re-read the items.
-            projectsListBox.BindingContext[currentDataSource].Refresh();
+            ((CurrencyManager)projectsListBox.BindingContext[currentDataSource]).Refresh();
         }
 
         //Callback when listbox item is changed, meaning people are using mouse/arrows
