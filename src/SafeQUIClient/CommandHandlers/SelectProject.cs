@@ -13,8 +13,6 @@ namespace SafeQUIClient.CommandHandlers
 
             int id = 0, noProjectOption = 1;
 
-            // Dictionary key order decides the final id: a "project" entry sets id too, so a later
-            // project key can override ProjectID.
             foreach (var key in parameters.Keys)
             {
                 if (key.StartsWith("project"))
@@ -23,14 +21,14 @@ namespace SafeQUIClient.CommandHandlers
                     // fewer than three parts or a non-numeric id throws.
                     string[] parts = parameters[key].Split('#');
 
-                    id = Int32.Parse(parts[0]);
+                    int projectId = Int32.Parse(parts[0]);
 
                     // A repeated project id keeps its first entry.
-                    if (projects.ContainsKey(id))
+                    if (projects.ContainsKey(projectId))
                         continue;
 
                     string projectName = string.Format("{0} ({1})", parts[1], parts[2]);
-                    projects.Add(id, projectName);
+                    projects.Add(projectId, projectName);
                 }
 
                 if (key.StartsWith("ProjectID"))
