@@ -30,7 +30,8 @@ namespace SafeQUIClient.Parsers
         {
 			String s = this.Encoding.GetString(bytes);
 
-			s = s.Trim();
+			// The closing NUL goes first, so the newline before it is trimmed from the last value too.
+			s = s.TrimEnd('\0').Trim();
 
 			String msgName = string.Empty;
 			MessageType msgType = MessageType.None;
