@@ -39,6 +39,11 @@ namespace SafeQUIClient.Tests
                 thread.Start();
             }
 
+            public bool Done
+            {
+                get { return !thread.IsAlive; }
+            }
+
             public Message Reply(int seconds = 20)
             {
                 Assert.True(thread.Join(TimeSpan.FromSeconds(seconds)), "no reply");
@@ -105,11 +110,23 @@ namespace SafeQUIClient.Tests
         }
 
         /// <summary>
-        /// Clicks the first button that fits.
+        /// Clicks the first button that fits, without waiting for what the click opens.
         /// </summary>
         public static void Press(Form form, Func<Button, bool> which)
         {
-            On(form, () => All<Button>(form).First(which).PerformClick());
+            Button button = On(form, () => All<Button>(form).First(which));
+            form.BeginInvoke(new MethodInvoker(button.PerformClick));
+        }
+
+        /// <summary>
+        /// The folder of a file of the checkout, such as stubs/printservice.py.
+        /// </summary>
+        public static string Checkout(string file)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(dir, file)))
+                dir = System.IO.Path.GetDirectoryName(dir.TrimEnd('/'));
+            return System.IO.Path.Combine(dir, file);
         }
 
         /// <summary>
