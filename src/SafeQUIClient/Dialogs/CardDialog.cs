@@ -13,33 +13,35 @@ namespace SafeQUIClient.Dialogs
     public class CardDialog
         : CardKBDialog
     {
-        private readonly string portName;
-        private SerialPort port;
+        private readonly SerialPort port;
 
         public CardDialog(TimeSpan timeout)
         {
             Timeout = timeout;
         }
 
+        /// <summary>
+        /// The port opens here, so a port that cannot be opened fails the command, and a card read
+        /// before the dialog shows waits in the port.
+        /// </summary>
         public CardDialog(string portName)
         {
-            this.portName = portName;
+            port = new SerialPort(portName);
+            // Reads wake up now and then, so the reader thread sees the port closed with the
+            // dialog.
+            port.ReadTimeout = 200;
+            port.Open();
         }
 
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
 
-            if (portName != null)
+            if (port != null)
             {
-                port = new SerialPort(portName);
-                // Reads wake up now and then, so the reader thread sees the port closed with the
-                // dialog.
-                port.ReadTimeout = 200;
-                port.Open();
                 Thread reader = new Thread(ReadCard);
                 reader.IsBackground = true;
-                reader.Start(port);
+                reader.Start();
             }
         }
 
@@ -47,14 +49,13 @@ namespace SafeQUIClient.Dialogs
         /// The line goes through the dialog's own key handling, so the card number is kept as typed
         /// keys would be, and the closing newline ends the dialog with OK.
         /// </summary>
-        private void ReadCard(Object state)
+        private void ReadCard()
         {
-            SerialPort serialPort = (SerialPort)state;
-            while (serialPort.IsOpen)
+            while (port.IsOpen)
             {
                 try
                 {
-                    string line = serialPort.ReadLine();
+                    string line = port.ReadLine();
                     BeginInvoke(new MethodInvoker(delegate
                     {
                         foreach (char ch in line + "\n")
