@@ -143,6 +143,7 @@ namespace SafeQUIClient.Tests
         {
             var request = Ui.Send("AuthenticateUsername", "jobname=report.pdf", "username=alice");
             Form dialog = Ui.WaitFor("UsernameDialog");
+            Assert.IsType<TextBox>(Ui.On(dialog, () => dialog.ActiveControl));
             Ui.Press(dialog, b => b.DialogResult == DialogResult.OK);
 
             Assert.Equal("alice", request.Reply().MessageContents["code"]);
@@ -153,11 +154,13 @@ namespace SafeQUIClient.Tests
         {
             var request = Ui.Send("AuthenticateUsernamePassword", "jobname=report.pdf");
             Form dialog = Ui.WaitFor("UsernamePasswordDialog");
+            TextBox login = Ui.On(dialog, () => Ui.All<TextBox>(dialog).Single(b => !b.UseSystemPasswordChar));
+            Assert.Same(login, Ui.On(dialog, () => dialog.ActiveControl));
             Ui.On(dialog, () =>
             {
-                var boxes = Ui.All<TextBox>(dialog).ToList();
-                boxes.Single(b => !b.UseSystemPasswordChar).Text = "bob";
-                boxes.Single(b => b.UseSystemPasswordChar).Text = "s3cret";
+                login.Text = "bob";
+                dialog.SelectNextControl(login, true, true, false, false);
+                dialog.ActiveControl.Text = "s3cret";
             });
             Ui.Press(dialog, b => b.DialogResult == DialogResult.OK);
 

@@ -109,6 +109,7 @@ namespace SafeQUIClient.Dialogs
             loginTextBox.Location = new Point(165, 38);
             loginTextBox.Name = "loginTextBox";
             loginTextBox.Size = new Size(190, 20);
+            loginTextBox.TabIndex = 0;
 
             label4.Location = new Point(90, 68);
             label4.Name = "label4";
@@ -117,6 +118,7 @@ namespace SafeQUIClient.Dialogs
             passwordTextBox.Location = new Point(165, 66);
             passwordTextBox.Name = "passwordTextBox";
             passwordTextBox.Size = new Size(190, 20);
+            passwordTextBox.TabIndex = 1;
             passwordTextBox.UseSystemPasswordChar = true;
 
             userMessageLabel.Location = new Point(90, 96);
@@ -127,12 +129,14 @@ namespace SafeQUIClient.Dialogs
             okButton.Location = new Point(199, 143);
             okButton.Name = "okButton";
             okButton.Size = new Size(75, 23);
+            okButton.TabIndex = 2;
             okButton.UseVisualStyleBackColor = true;
 
             cancelButton.DialogResult = DialogResult.Cancel;
             cancelButton.Location = new Point(280, 143);
             cancelButton.Name = "cancelButton";
             cancelButton.Size = new Size(75, 23);
+            cancelButton.TabIndex = 3;
             cancelButton.UseVisualStyleBackColor = true;
 
             AcceptButton = okButton;
