@@ -172,8 +172,9 @@ namespace SafeQUIClient.Tests
         [Fact]
         public void ShowGenericDialogSecondButtonPressed()
         {
-            var request = Ui.Send("ShowGenericDialog", "title=Job", "body=Which tray?", "button_1=Upper", "button_2=Lower", "button_3=Manual", "buttonDefault=1");
+            var request = Ui.Send("ShowGenericDialog", "title=Job", "body=Which tray?", "button_1=Upper", "button_2=Lower", "button_3=Manual", "buttonDefault=3");
             Form dialog = Ui.WaitFor("GenericDialog");
+            Assert.Equal("Manual", Ui.On(dialog, () => dialog.ActiveControl.Text));
             Ui.Press(dialog, b => b.Text == "Lower");
 
             Assert.Equal("8", request.Reply().MessageContents["result"]);

@@ -46,11 +46,12 @@ namespace SafeQUIClient.Dialogs
                     resultButton = number;
                     DialogResult = DialogResult.OK;
                 };
+                Controls.Add(button);
                 if (number == buttonDefault)
                 {
                     AcceptButton = button;
+                    ActiveControl = button;
                 }
-                Controls.Add(button);
                 x += 96;
             }
 
