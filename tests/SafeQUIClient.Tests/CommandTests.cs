@@ -110,6 +110,9 @@ namespace SafeQUIClient.Tests
         public void AuthCardReadFromTheSerialPort()
         {
             string port = Path.Combine(Path.GetTempPath(), "safeq-reader"), cable = port + "-cable";
+            // Links left by an earlier run would be taken for socat's new ones.
+            File.Delete(port);
+            File.Delete(cable);
             using (Process socat = Process.Start("socat", "pty,raw,echo=0,link=" + port + " pty,raw,echo=0,link=" + cable))
             {
                 try
