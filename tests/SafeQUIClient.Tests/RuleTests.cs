@@ -52,6 +52,16 @@ namespace SafeQUIClient.Tests
         }
 
         [Fact]
+        public void ProjectsDialogOpensWithNoProjectToList()
+        {
+            var request = Ui.Send("SelectProject", "NoProjectOption=0");
+            Form dialog = Ui.WaitFor("ProjectsDialog");
+            Ui.Press(dialog, b => b.DialogResult == DialogResult.Cancel);
+
+            Assert.Equal("4", request.Reply().MessageContents["result"]);
+        }
+
+        [Fact]
         public void ProjectsDialogFiltersAsTypedAndRefusesOkWithoutAProject()
         {
             var request = Ui.Send("SelectProject", "project1=5#Alpha#A", "project2=7#Beta#B", "project3=9#Gamma#G", "NoProjectOption=0");

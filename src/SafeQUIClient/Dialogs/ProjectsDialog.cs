@@ -283,7 +283,10 @@ namespace SafeQUIClient.Dialogs
             projectTextBox.Focus();
             // This clears any default selection before the preset project, if there is one, is
             // selected. callback stays set so the project text is not copied into the text box.
-            projectsListBox.SetSelected(0, false);
+            if (projectsListBox.Items.Count > 0)
+            {
+                projectsListBox.SetSelected(0, false);
+            }
 
             //Select item if set
             if (setSelected)
