@@ -63,7 +63,11 @@ namespace CommandHandlers
             switch (dialogResult)
             {
                 case System.Windows.Forms.DialogResult.OK:
+                case System.Windows.Forms.DialogResult.Retry:
                     result = CommandResult.OK;
+                    break;
+                case System.Windows.Forms.DialogResult.Yes:
+                    result = CommandResult.Yes;
                     break;
                 default:
                     result = CommandResult.Cancel;

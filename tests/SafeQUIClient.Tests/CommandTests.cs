@@ -195,6 +195,12 @@ namespace SafeQUIClient.Tests
             var reply = request.Reply();
             Assert.Equal(MessageType.Response, reply.Type);
             Assert.Equal("1", reply.MessageContents["result"]);
+
+            // Buttons 4 is a Yes/No box, and Yes is answered as Yes.
+            request = Ui.Send("ShowResourceMessage", "captionText=1", "text=2", "buttons=4");
+            box = Ui.WaitFor("MessageBoxForm");
+            Ui.Press(box, b => b.Text.Replace("&", "") == "Yes");
+            Assert.Equal("2", request.Reply().MessageContents["result"]);
         }
 
         /// <summary>

@@ -27,7 +27,13 @@ namespace SafeQUIClient.Commands
         public override void Execute()
         {
             dialogResult = Program.MessageBoxShow(null, DialogMessage, DialogCaption, this.buttons, this.icon);
-            this.result = this.ConvertFromDialogToCommandResult(dialogResult);
+            // Yes keeps its own result, and Retry, the positive choice of its box, counts as OK.
+            if (dialogResult == DialogResult.Yes)
+                this.result = CommandResult.Yes;
+            else if (dialogResult == DialogResult.Retry)
+                this.result = CommandResult.OK;
+            else
+                this.result = this.ConvertFromDialogToCommandResult(dialogResult);
         }
 
         public void SetCaption(uint caption)
