@@ -153,6 +153,9 @@ int WriteFile(intptr_t handle, const char *buffer, int count, int *written, void
     return 1;
 }
 
+/* ConnectNamedPipe returns only once connected, so no I/O is ever pending to cancel. */
+int CancelIo(intptr_t handle) { return pipe_of(handle) != NULL; }
+
 int CloseHandle(intptr_t handle)
 {
     struct pipe *p = pipe_of(handle);

@@ -31,5 +31,8 @@ namespace SafeQUIClient.NamedPipes.NativeMethods
 
         [DllImport("kernel32.dll", SetLastError = true)]
         internal static extern bool CloseHandle(SafeFileHandle hObject);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        internal static extern bool CancelIo(SafeFileHandle hFile);
     }
 }

@@ -196,6 +196,7 @@ namespace SafeQUIClient.NamedPipes.Server
 		{
 			PipeAsyncResult result = (PipeAsyncResult) state;
 			bool releaseHandle = false;
+			bool pending = false;
 
 			EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 
@@ -217,20 +218,29 @@ namespace SafeQUIClient.NamedPipes.Server
 					// through to the connected state.
 					if (Marshal.GetLastWin32Error() == 997)
 					{
+						pending = true;
 						waitHandle.WaitOne();
+						pending = false;
 					}
 				}
 
+				isConnected = true;
+
 				result.SetEvent();
 				result.SetCompleted();
-
-				isConnected = true;
 			}
 			catch (ThreadInterruptedException)
 			{
 			}
 			finally
 			{
+				// A cancelled wait cancels the pending connect and waits for it to end, so the
+				// kernel no longer writes into the overlapped block when it is freed.
+				if (pending)
+				{
+					PipeNativeMethods.CancelIo(this.pipeHandle);
+					waitHandle.WaitOne();
+				}
 				if (overlapHandle.IsAllocated)
 				{
 					overlapHandle.Free();
@@ -239,6 +249,7 @@ namespace SafeQUIClient.NamedPipes.Server
 				{
 					waitHandle.SafeWaitHandle.DangerousRelease();
 				}
+				waitHandle.Close();
 			}
 		}
 
