@@ -116,15 +116,16 @@ namespace SafeQUIClient.Commands
                     {
                         if (workItemList.Count == 0)
                         {                        
-                            windowThread.Join();
-                            lock (windowThreadResult)
-                            {
-                                result = windowThreadResult;
-                            }
                             break;
                         }
                     }
                     Thread.Sleep(TimeSpan.FromMilliseconds(50));
+                }
+                // Outside the queue lock, so other requests can still be queued meanwhile.
+                windowThread.Join();
+                lock (windowThreadResultLock)
+                {
+                    result = windowThreadResult;
                 }
 
                 return result;
@@ -152,6 +153,7 @@ namespace SafeQUIClient.Commands
         /// last.
         /// </summary>
         static string windowThreadResult = "";
+        static readonly object windowThreadResultLock = new object();
 
         public string Link 
         { 
@@ -255,7 +257,7 @@ namespace SafeQUIClient.Commands
 
             // Runs on every path, including errors and cancelled navigation, so a blocking caller
             // always reads the dialog's result.
-            lock (windowThreadResult)
+            lock (windowThreadResultLock)
             {
                 windowThreadResult = dialog.Result;
             }

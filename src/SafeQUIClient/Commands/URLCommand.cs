@@ -15,9 +15,10 @@ namespace SafeQUIClient.Commands
     {
         /// <summary>
         /// Holds the result of the last browser window, written by the browser thread and read by a
-        /// blocking caller. The lock takes this string object, which is replaced on every write.
+        /// blocking caller, both under windowThreadResultLock.
         /// </summary>
         private static String windowThreadResult = "";
+        private static readonly object windowThreadResultLock = new object();
         private class WebBrowserDialogThreadParam
         {
             public WebBrowserDialogThreadParam() { }
@@ -134,7 +135,7 @@ namespace SafeQUIClient.Commands
             }
             // The result is stored on every path, including cancel and error, so a blocking caller
             // never waits on a missing value.
-            lock (windowThreadResult)
+            lock (windowThreadResultLock)
             {
                 windowThreadResult = wbr.Result;
             }
@@ -248,19 +249,20 @@ namespace SafeQUIClient.Commands
                 {
                     lock (workItemList)
                     {
-                        // An empty queue means the last page has been handed to a thread, and Join
-                        // waits for that window to close.
+                        // An empty queue means the last page has been handed to a thread.
                         if (workItemList.Count == 0)
                         {
-                            windowThread.Join();
-                            lock (windowThreadResult)
-                            {
-                                result = windowThreadResult;
-                            }
                             break;
                         }
                     }
                     Thread.Sleep(50);
+                }
+                // Join waits for that window to close, outside the queue lock, so other pages
+                // can still be queued meanwhile.
+                windowThread.Join();
+                lock (windowThreadResultLock)
+                {
+                    result = windowThreadResult;
                 }
                 return result;
             }
