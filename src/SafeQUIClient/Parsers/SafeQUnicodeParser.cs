@@ -118,16 +118,18 @@ namespace SafeQUIClient.Parsers
 
 			foreach (String key in parameters.Keys)
 			{
-				// '%25' is turned back into '%' before the other codes, so "%25B3" decodes to
-				// "%B3" and then to ';'.
-				String nkey = key.Replace("%25", "%");
-				String nvalue = parameters[key].Replace("%25", "%");
+				// The other codes are turned back before '%25', so "%25B3" decodes to "%B3", as
+				// it was before encoding.
+				String nkey = key;
+				String nvalue = parameters[key];
 
 				foreach (String attr in replacements.Keys)
 				{
 					nkey = nkey.Replace(attr, replacements[attr]);
 					nvalue = nvalue.Replace(attr, replacements[attr]);
 				}
+				nkey = nkey.Replace("%25", "%");
+				nvalue = nvalue.Replace("%25", "%");
 
 				transtaledParameters.Add(nkey, nvalue);
 			}
