@@ -39,6 +39,7 @@ namespace SafeQUIClient.Commands
             {
                 this.result = CommandResult.Cancel;
             }
+            receiver.Dispose();
         }
 
         public CommandResult Result

@@ -53,6 +53,7 @@ namespace SafeQUIClient.Commands
             {
                 this.result = CommandResult.Cancel;
             }
+            receiver.Dispose();
         }
 
         public CommandResult Result

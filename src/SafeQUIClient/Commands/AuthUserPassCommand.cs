@@ -86,6 +86,7 @@ namespace SafeQUIClient.Commands
                 {
                     this.result = CommandResult.Cancel;
                 }
+                receiver.Dispose();
             }
         }
 

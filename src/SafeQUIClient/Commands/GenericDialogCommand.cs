@@ -58,6 +58,7 @@ namespace SafeQUIClient.Commands
                     result = CommandResult.Cancel;
                     break;
             }
+            receiver.Dispose();
 
         }
 

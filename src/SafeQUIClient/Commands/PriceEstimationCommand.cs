@@ -54,6 +54,7 @@ namespace SafeQUIClient.Commands
             {
                 this.result = CommandResult.Cancel;
             }
+            receiver.Dispose();
 
         }
 

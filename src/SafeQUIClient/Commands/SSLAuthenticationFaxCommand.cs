@@ -35,6 +35,7 @@ namespace SafeQUIClient.Commands
                 faxNumber = receiver.FaxNumber;
                 result = CommandResult.OK;
             }
+            receiver.Dispose();
         }
 
         public CommandResult Result

@@ -49,6 +49,7 @@ namespace SafeQUIClient.Commands
             {
                 result = CommandResult.Cancel;
             }
+            receiver.Dispose();
 
         }
 

@@ -99,10 +99,12 @@ namespace SafeQUIClient.Dialogs
             Pen p = new Pen(SystemBrushes.ControlDark);
             e.Graphics.DrawLine(p, rc.Left, rc.Bottom - 2, rc.Right, rc.Bottom - 2);
             e.Graphics.DrawLine(p, rc.Right - 1, rc.Top, rc.Right - 1, rc.Bottom - 2);
+            p.Dispose();
 
             p = new Pen(SystemBrushes.ControlLightLight);
             e.Graphics.DrawLine(p, rc.Left, rc.Bottom - 1, rc.Right, rc.Bottom - 1);
             e.Graphics.DrawLine(p, rc.Right, rc.Top, rc.Right, rc.Bottom - 1);
+            p.Dispose();
         }
 
         /// <summary>
