@@ -24,7 +24,7 @@ namespace SafeQUIClient
         public static extern int AttachThreadInput(int idAttach, int idAttachTo, int fAttach);
 
         [DllImport("KERNEL32.DLL", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        internal static extern bool SetProcessWorkingSetSize(IntPtr pProcess, Int32 dwMinimumWorkingSetSize, Int32 dwMaximumWorkingSetSize);
+        internal static extern bool SetProcessWorkingSetSize(IntPtr pProcess, IntPtr dwMinimumWorkingSetSize, IntPtr dwMaximumWorkingSetSize);
 
         [DllImport("KERNEL32.DLL", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
         internal static extern IntPtr GetCurrentProcess();
@@ -32,7 +32,7 @@ namespace SafeQUIClient
         /// <summary>
         /// Windows may refuse SetForegroundWindow to a thread that does not own the foreground
         /// window. Attaching the two input queues for the call lets it succeed, and they are
-        /// detached right after. When both windows share a thread, nothing is done.
+        /// detached right after. When both windows share a thread, the call needs no attaching.
         /// </summary>
         public static void MySetForegroundWindow(IntPtr windowHandle)
         {
@@ -54,6 +54,10 @@ namespace SafeQUIClient
                 Program.SetForegroundWindow(windowHandle);
                 AttachThreadInput(foreGndThreadInputId, hWndThreadInputId, 0 /* false */);
             }
+            else
+            {
+                Program.SetForegroundWindow(windowHandle);
+            }
         }
 
         /// <summary>
@@ -66,7 +70,7 @@ namespace SafeQUIClient
             Thread.Sleep(TimeSpan.FromMilliseconds(100));
             GC.Collect();
             IntPtr pHandle = GetCurrentProcess();
-            SetProcessWorkingSetSize(pHandle, -1, -1);
+            SetProcessWorkingSetSize(pHandle, new IntPtr(-1), new IntPtr(-1));
         }
 
         public static void ReduceMemoryConsumption()
