@@ -90,7 +90,7 @@ namespace CommandHandlers
         #endregion
     }
 
-    public class ResorceMessageCommandHandler : SafeQCommandHandler
+    public class ResourceMessageCommandHandler : SafeQCommandHandler
     {
         protected override ICommand PopulateCommand(Dictionary<string, string> parameters)
         {

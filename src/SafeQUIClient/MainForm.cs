@@ -35,9 +35,9 @@ namespace SafeQUIClient
             { "ShowGenericDialog", new CommandHandlers.ShowGenericDialog() },
             { "ShowMessage", new CommandHandlers.ShowMessage() },
             { "ShowPriceEstimation", new CommandHandlers.ShowPriceEstimation() },
-            { "ShowResourceMessage", new ResorceMessageCommandHandler() },
+            { "ShowResourceMessage", new ResourceMessageCommandHandler() },
             { "SSLAuthenticationFax", new SSLAuthenticationFaxCommandHandler() },
-            { "AuthCard", new AuthCardCommandHanlder() },
+            { "AuthCard", new AuthCardCommandHandler() },
         };
 
         /// <summary>

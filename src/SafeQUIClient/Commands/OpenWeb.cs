@@ -230,7 +230,7 @@ namespace SafeQUIClient.Commands
             }
             else
             {
-                if (dialog.IsNavigationSuccessfull())
+                if (dialog.IsNavigationSuccessful())
                 {
                     if (dialog.IsDisplayBrowserEnabled())
                     {

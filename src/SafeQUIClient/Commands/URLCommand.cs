@@ -109,7 +109,7 @@ namespace SafeQUIClient.Commands
             {
                 System.Console.WriteLine("Navigation cancelled due to server request");
             }
-            else if (wbr.IsNavigationSuccessfull() == true)
+            else if (wbr.IsNavigationSuccessful() == true)
             {
                 if (wbr.IsDisplayBrowserEnabled() == true)
                 {

@@ -27,7 +27,7 @@ namespace SafeQUIClient.Dialogs
             get { return result; }
         }
 
-        public bool IsNavigationSuccessfull()
+        public bool IsNavigationSuccessful()
         {
             return ReadyState == WebBrowserReadyState.Complete && !navigationError;
         }

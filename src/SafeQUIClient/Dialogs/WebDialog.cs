@@ -51,9 +51,9 @@ namespace SafeQUIClient.Dialogs
             return (webBrowser.ReadyState == WebBrowserReadyState.Complete);
         }
 
-        public bool IsNavigationSuccessfull()
+        public bool IsNavigationSuccessful()
         {
-            return webBrowser.IsNavigationSuccessfull();
+            return webBrowser.IsNavigationSuccessful();
         }
 
         public bool IsDisplayBrowserEnabled()

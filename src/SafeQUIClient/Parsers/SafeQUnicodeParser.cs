@@ -114,7 +114,7 @@ namespace SafeQUIClient.Parsers
 
 		private void Translate(Dictionary<string, string> parameters)
 		{
-			Dictionary<string, string> transtaledParameters = new Dictionary<string, string>();
+			Dictionary<string, string> translatedParameters = new Dictionary<string, string>();
 
 			foreach (String key in parameters.Keys)
 			{
@@ -131,19 +131,19 @@ namespace SafeQUIClient.Parsers
 				nkey = nkey.Replace("%25", "%");
 				nvalue = nvalue.Replace("%25", "%");
 
-				transtaledParameters.Add(nkey, nvalue);
+				translatedParameters.Add(nkey, nvalue);
 			}
 
 			parameters.Clear();
-			foreach (String key in transtaledParameters.Keys)
+			foreach (String key in translatedParameters.Keys)
 			{
-				parameters.Add(key, transtaledParameters[key]);
+				parameters.Add(key, translatedParameters[key]);
 			}
 		}
 
 		private void TranslateBack(Dictionary<string, string> parameters)
 		{
-			Dictionary<string, string> transtaledParameters = new Dictionary<string, string>();
+			Dictionary<string, string> translatedParameters = new Dictionary<string, string>();
 
 			foreach (String key in parameters.Keys)
 			{
@@ -158,13 +158,13 @@ namespace SafeQUIClient.Parsers
 					nvalue = nvalue.Replace(replacements[repl], repl);
 				}
 
-				transtaledParameters.Add(nkey, nvalue);
+				translatedParameters.Add(nkey, nvalue);
 			}
 
 			parameters.Clear();
-			foreach (String key in transtaledParameters.Keys)
+			foreach (String key in translatedParameters.Keys)
 			{
-				parameters.Add(key, transtaledParameters[key]);
+				parameters.Add(key, translatedParameters[key]);
 			}
 		}
 

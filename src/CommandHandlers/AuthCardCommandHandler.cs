@@ -4,7 +4,7 @@ using SafeQUIClient.Commands;
 
 namespace CommandHandlers
 {
-    public class AuthCardCommandHanlder : SafeQCommandHandler
+    public class AuthCardCommandHandler : SafeQCommandHandler
     {
         protected override ICommand PopulateCommand(Dictionary<string, string> parameters)
         {
