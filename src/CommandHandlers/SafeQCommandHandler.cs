@@ -18,10 +18,8 @@ namespace CommandHandlers
         {
             if (!Validate(parameters))
             {
-                {
-                    throw new ApplicationException(
-                        "The message is invalid!");
-                }
+                throw new ApplicationException(
+                    "The message is invalid!");
             }
             return PopulateCommand(parameters); // A factory method returning newly created and populated client command
         }

@@ -10,7 +10,7 @@ namespace SafeQUIClient.CommandHandlers
         {
             SafeQUIClient.Commands.AuthenticateCard authenticateCard = new SafeQUIClient.Commands.AuthenticateCard();
             authenticateCard.Timeout = this.GetTimeout(parameters);
-            return (Command)authenticateCard;
+            return authenticateCard;
         }
 
         public override Dictionary<string, string> GetResultParameters(Command command)

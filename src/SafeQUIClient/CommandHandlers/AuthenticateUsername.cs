@@ -19,7 +19,7 @@ namespace SafeQUIClient.CommandHandlers
             string userMessage = GetStringValue(parameters, "usermessage");
             string username = GetStringValue(parameters, "username");
             TimeSpan timeout = this.GetTimeout(parameters);
-            return (Command)new SafeQUIClient.Commands.AuthenticateUsername(job, userMessage, timeout, username);
+            return new SafeQUIClient.Commands.AuthenticateUsername(job, userMessage, timeout, username);
         }
 
         public override Dictionary<string, string> GetResultParameters(Command command)

@@ -20,7 +20,7 @@ namespace SafeQUIClient.CommandHandlers
             string login = GetStringValue(parameters, "login");
             string userMessage = GetStringValue(parameters, "usermessage");
             TimeSpan timeout = this.GetTimeout(parameters);
-            return (Command)new SafeQUIClient.Commands.AuthenticateUsernamePassword(login, job, userMessage, timeout);
+            return new SafeQUIClient.Commands.AuthenticateUsernamePassword(login, job, userMessage, timeout);
         }
 
         public override Dictionary<string, string> GetResultParameters(Command command)

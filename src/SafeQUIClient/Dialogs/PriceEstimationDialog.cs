@@ -120,7 +120,7 @@ namespace SafeQUIClient.Dialogs
             }
 
             //Set the text
-            Text = Resource.ResourceManager.GetString("SafeQPriceEstimation") as string;
+            Text = Resource.ResourceManager.GetString("SafeQPriceEstimation");
             // An empty windowTitle keeps the localized title.
             if (this.windowTitle.Length > 0)
             {
@@ -128,9 +128,9 @@ namespace SafeQUIClient.Dialogs
             }
 
             jobInfo.Text = Resource.ResourceManager.GetString("JobInfo") + ":";
-            printBW.Text = Resource.ResourceManager.GetString("PrintBW") as string;
-            printColor.Text = Resource.ResourceManager.GetString("PrintColor") as string;
-            cancel.Text = Resource.ResourceManager.GetString("Cancel") as string;
+            printBW.Text = Resource.ResourceManager.GetString("PrintBW");
+            printColor.Text = Resource.ResourceManager.GetString("PrintColor");
+            cancel.Text = Resource.ResourceManager.GetString("Cancel");
             jobTitle.Text = Resource.ResourceManager.GetString("Job") + ": " + jobName;
             colorPagesInfo.Text = colorPages + " " + Resource.ResourceManager.GetString("ColorPagesInfo");
             monoPagesInfo.Text = monoPages + " " + Resource.ResourceManager.GetString("MonoPagesInfo");

@@ -275,10 +275,10 @@ namespace SafeQUIClient.Dialogs
 
         private void OnShow(object sender, EventArgs e)
         {
-            Text = Resource.ResourceManager.GetString("SafeQProject") as string;
-            label1.Text = Resource.ResourceManager.GetString("ChooseProject") as string;
-            cancelButton.Text = Resource.ResourceManager.GetString("Cancel") as string;
-            okButton.Text = Resource.ResourceManager.GetString("OK") as string;
+            Text = Resource.ResourceManager.GetString("SafeQProject");
+            label1.Text = Resource.ResourceManager.GetString("ChooseProject");
+            cancelButton.Text = Resource.ResourceManager.GetString("Cancel");
+            okButton.Text = Resource.ResourceManager.GetString("OK");
 
             projectTextBox.Focus();
             // This clears any default selection before the preset project, if there is one, is

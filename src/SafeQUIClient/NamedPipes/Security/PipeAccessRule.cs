@@ -48,7 +48,7 @@ namespace SafeQUIClient.NamedPipes.Security
 		/// </summary>
 		internal static int AccessMaskFromRights(PipeRights fileSystemRights, AccessControlType controlType)
 		{
-			if ((fileSystemRights < ((PipeRights)0)) || (fileSystemRights > (PipeRights)0x1f01ff))
+			if ((fileSystemRights < 0) || (fileSystemRights > PipeRights.FullControl))
 			{
 				throw new ArgumentOutOfRangeException("fileSystemRights");
 			}

@@ -25,7 +25,7 @@ namespace SafeQUIClient.NamedPipes.Security
 		/// </summary>
 		private static int AccessMaskFromRights(PipeRights pipeRights)
 		{
-			if ((pipeRights < ((PipeRights)0)) || (pipeRights > (PipeRights)0x1f01ff))
+			if ((pipeRights < 0) || (pipeRights > PipeRights.FullControl))
 			{
 				throw new ArgumentOutOfRangeException("fileSystemRights");
 			}

@@ -264,9 +264,9 @@ namespace SafeQUIClient.NamedPipes.Server
 
 			PipeAsyncResult result = new PipeAsyncResult(null, t);
 
-			t.Start((object)result);
+			t.Start(result);
 
-			return (IAsyncResult)result;
+			return result;
 		}
 
 		public void CancelWaitForConnection(IAsyncResult ar)
