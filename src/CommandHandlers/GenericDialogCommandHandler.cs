@@ -8,9 +8,6 @@ namespace CommandHandlers
     {
         public override Dictionary<string, string> GetResultParameters(ICommand command)
         {
-            var newCommand = (GenericDialogCommand) command;
-
-
             var result = new Dictionary<String, String>();
             return result;
 

@@ -31,7 +31,6 @@ namespace CommandHandlers
 
         public override Dictionary<string, string> GetResultParameters(ICommand command)
         {
-            MessageCommand messageCommand = (MessageCommand)command;
             var result = new Dictionary<string, string>();
             return result;
         }

@@ -121,7 +121,6 @@ namespace CommandHandlers
 
         public override Dictionary<string, string> GetResultParameters(ICommand command)
         {
-            ShowResourceMessage messageCommand = (ShowResourceMessage)command;
             var result = new Dictionary<string, string>();
             return result;
         }

@@ -75,8 +75,7 @@ namespace SafeQUIClient.Parsers
 
 			Translate(parameters);
 
-			Message newMsg = new Message(msgName, msgType, parameters);
-			return newMsg;
+			return new Message(msgName, msgType, parameters);
         }
 
 		/// <summary>
@@ -105,9 +104,7 @@ namespace SafeQUIClient.Parsers
 			sb[sb.Length - 1] = '\n';
 			sb.Append('\0');
 
-            byte[] msgBytes = this.Encoding.GetBytes(sb.ToString());
-
-            return msgBytes;
+            return this.Encoding.GetBytes(sb.ToString());
         }
 
 		#region Implementation
