@@ -82,13 +82,13 @@ namespace SafeQUIClient
         /// <summary>
         /// Update right to left alignment in dialogs
         /// </summary>
-        /// <param name="Window">The window in which to update</param>
-        public static void UpdateDialogRightToLeftAlignment(Form Window)
+        /// <param name="window">The window in which to update</param>
+        public static void UpdateDialogRightToLeftAlignment(Form window)
         {
             if (CultureInfo.CurrentUICulture.TextInfo.IsRightToLeft)
             {
-                Window.RightToLeft = RightToLeft.Yes;
-                Window.RightToLeftLayout = true;
+                window.RightToLeft = RightToLeft.Yes;
+                window.RightToLeftLayout = true;
             }
         }
 

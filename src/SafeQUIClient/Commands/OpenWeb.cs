@@ -198,13 +198,13 @@ namespace SafeQUIClient.Commands
         }
 
         [STAThread]
-        static private void WebBrowserDialogThread(Object Object)
+        static private void WebBrowserDialogThread(Object threadParam)
         {
             WebDialog dialog = new WebDialog();
-            WebBrowserDialogThreadParam parm = Object as WebBrowserDialogThreadParam;
-            dialog.SetSize(parm.WindowWidth, parm.WindowHeight);
-            Console.WriteLine("Navigating to URL: " + parm.URL);
-            dialog.Navigate(parm.URL);
+            WebBrowserDialogThreadParam param = threadParam as WebBrowserDialogThreadParam;
+            dialog.SetSize(param.WindowWidth, param.WindowHeight);
+            Console.WriteLine("Navigating to URL: " + param.URL);
+            dialog.Navigate(param.URL);
             // Waits up to 30 seconds for the page to load, pumping messages so that navigation can
             // progress.
             int timeoutSeconds = 30;
@@ -249,7 +249,7 @@ namespace SafeQUIClient.Commands
 
                     String title = Resource.TorleTecSafeQ;
                     String msg = Resource.NavigationError;
-                    msg = msg + ": " + parm.URL;
+                    msg = msg + ": " + param.URL;
                     Program.MessageBoxShow(null, msg, title,
                                            MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }

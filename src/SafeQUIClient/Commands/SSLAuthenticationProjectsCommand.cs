@@ -7,8 +7,8 @@ using System.Collections.Generic;
 namespace SafeQUIClient.Commands
 {
     /// <summary>
-    /// Lets the user pick a project. projectID is the starting selection passed to the dialog, and
-    /// projectId is the one the user picked.
+    /// Lets the user pick a project. defaultProjectId is the starting selection passed to the dialog,
+    /// and projectId is the one the user picked.
     /// </summary>
     public class SSLAuthenticationProjectsCommand : ICommand
     {
@@ -16,17 +16,17 @@ namespace SafeQUIClient.Commands
         private int projectId;
         private ProjectsDialog receiver;
         private Dictionary<int, string> projects;
-        private int projectID;
+        private int defaultProjectId;
         private int noProjectOption;
         public int ProjectId
         {
             get { return projectId; }
         }
 
-        public SSLAuthenticationProjectsCommand(Dictionary<int, string> projects, int projectID, int noProjectOption)
+        public SSLAuthenticationProjectsCommand(Dictionary<int, string> projects, int defaultProjectId, int noProjectOption)
         {
             this.projects  = projects;
-            this.projectID = projectID;
+            this.defaultProjectId = defaultProjectId;
             this.noProjectOption = noProjectOption;
         }
         public bool CanUndo
@@ -37,7 +37,7 @@ namespace SafeQUIClient.Commands
         public void Execute()
         {
             // noProjectOption is handed to the dialog unchanged, and its meaning is decided there.
-            receiver = new ProjectsDialog(projects, projectID, noProjectOption);
+            receiver = new ProjectsDialog(projects, defaultProjectId, noProjectOption);
             DialogResult dialogResult = receiver.ShowDialog();
             if (dialogResult == DialogResult.OK)
             { 

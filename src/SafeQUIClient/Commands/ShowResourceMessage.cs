@@ -59,10 +59,10 @@ namespace SafeQUIClient.Commands
 
         public string DialogMessage { get => dialogMessage; set => dialogMessage = value; }
 
-        public void SetIcon(uint uintIcon)
+        public void SetIcon(uint icon)
         {
             // This cast is also unchecked; 0 means no icon.
-            this.icon = (MessageBoxIcon)uintIcon;
+            this.icon = (MessageBoxIcon)icon;
         }
     }
 }

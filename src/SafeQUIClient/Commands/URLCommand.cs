@@ -76,11 +76,11 @@ namespace SafeQUIClient.Commands
         }
 
         [STAThread]
-        private static void WebBrowserDialogThread(Object Object)
+        private static void WebBrowserDialogThread(Object threadParam)
         {
             WebDialog wbr = new WebDialog();
 
-            URLCommand.WebBrowserDialogThreadParam param = Object as URLCommand.WebBrowserDialogThreadParam;
+            URLCommand.WebBrowserDialogThreadParam param = threadParam as URLCommand.WebBrowserDialogThreadParam;
             wbr.SetSize(param.windowWidth, param.windowHeight);
 
             System.Console.WriteLine("Navigating to URL: " + param.URL);

@@ -46,22 +46,22 @@ namespace SafeQUIClient.NamedPipes.Security
 		/// Deny rules lose it unless they deny full control or the full right set, so a partial
 		/// deny does not block waiting on the handle.
 		/// </summary>
-		internal static int AccessMaskFromRights(PipeRights fileSystemRights, AccessControlType controlType)
+		internal static int AccessMaskFromRights(PipeRights pipeRights, AccessControlType controlType)
 		{
-			if ((fileSystemRights < 0) || (fileSystemRights > PipeRights.FullControl))
+			if ((pipeRights < 0) || (pipeRights > PipeRights.FullControl))
 			{
-				throw new ArgumentOutOfRangeException("fileSystemRights");
+				throw new ArgumentOutOfRangeException("pipeRights");
 			}
 			if (controlType == AccessControlType.Allow)
 			{
-				fileSystemRights |= PipeRights.Synchronize;
+				pipeRights |= PipeRights.Synchronize;
 			}
 			else if ((controlType == AccessControlType.Deny) && 
-				(((fileSystemRights != PipeRights.FullControl) && (fileSystemRights != (PipeRights.ReadData | PipeRights.WriteData | PipeRights.AppendData |	PipeRights.ReadExtendedAttributes | PipeRights.WriteExtendedAttributes | PipeRights.ExecuteFile | PipeRights.ReadAttributes | PipeRights.WriteAttributes | PipeRights.Delete | PipeRights.ReadPermissions | PipeRights.ChangePermissions | PipeRights.TakeOwnership | PipeRights.Synchronize)))))
+				(((pipeRights != PipeRights.FullControl) && (pipeRights != (PipeRights.ReadData | PipeRights.WriteData | PipeRights.AppendData |	PipeRights.ReadExtendedAttributes | PipeRights.WriteExtendedAttributes | PipeRights.ExecuteFile | PipeRights.ReadAttributes | PipeRights.WriteAttributes | PipeRights.Delete | PipeRights.ReadPermissions | PipeRights.ChangePermissions | PipeRights.TakeOwnership | PipeRights.Synchronize)))))
 			{
-				fileSystemRights &= ~PipeRights.Synchronize;
+				pipeRights &= ~PipeRights.Synchronize;
 			}
-			return (int) fileSystemRights;
+			return (int) pipeRights;
 		}
 	}
 }

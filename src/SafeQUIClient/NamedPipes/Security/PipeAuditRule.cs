@@ -10,13 +10,13 @@ namespace SafeQUIClient.NamedPipes.Security
 	/// </summary>
 	public class PipeAuditRule : AuditRule
 	{
-		public PipeAuditRule(IdentityReference identity, PipeRights fileSystemRights, AuditFlags flags) 
-			: this(identity, fileSystemRights, InheritanceFlags.None, PropagationFlags.None, flags)
+		public PipeAuditRule(IdentityReference identity, PipeRights pipeRights, AuditFlags flags) 
+			: this(identity, pipeRights, InheritanceFlags.None, PropagationFlags.None, flags)
 		{
 		}
 
-		public PipeAuditRule(IdentityReference identity, PipeRights fileSystemRights, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
-			: this(identity, AccessMaskFromRights(fileSystemRights), false, inheritanceFlags, propagationFlags, flags)
+		public PipeAuditRule(IdentityReference identity, PipeRights pipeRights, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
+			: this(identity, AccessMaskFromRights(pipeRights), false, inheritanceFlags, propagationFlags, flags)
 		{		
 		}
 
@@ -27,18 +27,18 @@ namespace SafeQUIClient.NamedPipes.Security
 		{
 			if ((pipeRights < 0) || (pipeRights > PipeRights.FullControl))
 			{
-				throw new ArgumentOutOfRangeException("fileSystemRights");
+				throw new ArgumentOutOfRangeException("pipeRights");
 			}
 			return (int)pipeRights;
 		}
 
-		public PipeAuditRule(string identity, PipeRights fileSystemRights, AuditFlags flags) 
-			: this(new NTAccount(identity), fileSystemRights, InheritanceFlags.None, PropagationFlags.None, flags)
+		public PipeAuditRule(string identity, PipeRights pipeRights, AuditFlags flags) 
+			: this(new NTAccount(identity), pipeRights, InheritanceFlags.None, PropagationFlags.None, flags)
 		{		
 		}
 
-		public PipeAuditRule(string identity, PipeRights fileSystemRights, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
-			: this(new NTAccount(identity), AccessMaskFromRights(fileSystemRights), false, inheritanceFlags, propagationFlags, flags)
+		public PipeAuditRule(string identity, PipeRights pipeRights, InheritanceFlags inheritanceFlags, PropagationFlags propagationFlags, AuditFlags flags) 
+			: this(new NTAccount(identity), AccessMaskFromRights(pipeRights), false, inheritanceFlags, propagationFlags, flags)
 		{		
 		}
 
