@@ -100,11 +100,11 @@ namespace CommandHandlers
             if (parameters.ContainsKey("buttons"))
                 command.SetButtons(uint.Parse(parameters["buttons"]));
             else
-                command.SetButtons(0);
+                command.SetButtons((uint)System.Windows.Forms.MessageBoxButtons.OK);
             if (parameters.ContainsKey("icon"))
                 command.SetIcon(uint.Parse(parameters["icon"]));
             else
-                command.SetIcon(0x00000010);
+                command.SetIcon((uint)System.Windows.Forms.MessageBoxIcon.Error);
             return command;
         }
 

@@ -104,7 +104,7 @@ namespace SafeQUIClient.Commands
                 {
                     break;
                 }
-            };
+            }
             if (wbr.IsDisposed)
             {
                 System.Console.WriteLine("Navigation cancelled due to server request");
@@ -181,7 +181,7 @@ namespace SafeQUIClient.Commands
                 public int windowWidth;
                 public int windowHeight;
                 public DateTime time;
-            };
+            }
             private static Thread windowThread;
             private static List<WebWorkItem> workItemList;
             private static System.Timers.Timer timer;
@@ -199,7 +199,7 @@ namespace SafeQUIClient.Commands
             private static void StartTimer()
             {
                 timer = new System.Timers.Timer(200);
-                timer.Elapsed += new System.Timers.ElapsedEventHandler(TimerCallback); ;
+                timer.Elapsed += new System.Timers.ElapsedEventHandler(TimerCallback);
                 timer.Enabled = true;
             }
             private static void TimerCallback(Object sender, System.Timers.ElapsedEventArgs e)

@@ -294,7 +294,7 @@ namespace SafeQUIClient.NamedPipes.Server
 
 			do
 			{
-				int bytesRead = Read(buffer, 0, 1024);
+				int bytesRead = Read(buffer, 0, buffer.Length);
 				ms.Write(buffer, 0, bytesRead);
 			}
 			while (this.isMessageComplete == false);
